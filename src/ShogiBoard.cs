@@ -384,9 +384,9 @@ public class ShogiBoard : MonoBehaviour
     
     private Transform InstantiatePiece(Koma type)
     {
-        // The NARU bit is masked off first so a promoted piece reuses the model of its base piece;
-        // the promoted cases below are then reached only if they don't carry that bit.
-        type = type & ~Koma.NARU;
+        // The GOTE bit is masked off first so both sides share the models; a promoted piece
+        // reuses the model of its base piece.
+        type = type & ~Koma.GOTE;
         switch(type)
         {
         case Koma.KOMA_KING:        return Instantiate(king) as Transform;
