@@ -106,7 +106,7 @@ public class ShogiGame
     private Koma[,] board;
     private int[,] prisoners;
     private bool sente;
-    private Coord[] reach;
+    private Coord[] reach;  // the squares one piece attacks, for Attacked
 
     public ShogiGame ()
     {
