@@ -243,9 +243,10 @@ namespace UnityEngine
             {
                 foreach(GameObject go in Engine.Objects())
                 {
-                    if(go.GetComponent<Camera>() != null)
+                    Camera camera = go.GetComponent<Camera>();
+                    if(camera != null)
                     {
-                        return go.GetComponent<Camera>();
+                        return camera;
                     }
                 }
                 return null;
