@@ -437,6 +437,7 @@ public class ShogiGame
             return 0;
         }
         Koma piece = sente ? kind : kind | Koma.GOTE;
+        bool pawn = kind == Koma.KOMA_PAWN;
         for(int x=0; x<5; x++)
         {
             bool pawnInFile = false;
@@ -447,7 +448,6 @@ public class ShogiGame
             for(int y=0; y<5; y++)
             {
                 Coord c = new Coord(x, y);
-                bool pawn = kind == Koma.KOMA_PAWN;
                 if(board[x,y] == Koma.KOMA_EMPTY && !(pawn && (pawnInFile || y == (sente ? 0 : 4)))
                     && KeepsKingSafe(Coord.NULL, c, piece) && !(pawn && DropMates(c, piece)))
                 {
