@@ -22,11 +22,11 @@ public class InGameMenu : MonoBehaviour
     
     /// <summary>
     /// Escape only opens the menu; closing it needs the RESUME button, so pressing Escape a second
-    /// time keeps the game paused.
+    /// time keeps the game paused. While the promotion choice is shown, Escape leaves it in place.
     /// </summary>
     void Update ()
     {
-        if(Input.GetKeyDown("escape"))
+        if(Input.GetKeyDown("escape") && menu != GameMenu.PROMOTE)
         {
             menu = GameMenu.MENU;
         }

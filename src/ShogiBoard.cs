@@ -422,8 +422,8 @@ public class ShogiBoard : MonoBehaviour
         }
     }
     /// <summary>
-    /// This inverts GetCoordinatePrisoners and returns -1 for a square with no piece in it or a
-    /// slot outside 0..10.
+    /// This inverts GetCoordinatePrisoners and returns -1 for a square with no piece in it, a row
+    /// outside 0..4 or a slot outside 0..10.
     /// </summary>
     private int GetPrisonerPos(int player, Coord c)
     {
@@ -438,7 +438,7 @@ public class ShogiBoard : MonoBehaviour
         
         }
         
-        if(pos>=0 && pos<11 && prisoners[player][pos] != null)
+        if(pos>=0 && pos<11 && c.y>=0 && c.y<5 && prisoners[player][pos] != null)
             return pos;
         else
             return -1;

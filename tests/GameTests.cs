@@ -114,11 +114,12 @@ public class GameTests
         Assert.Equal(". . . P * * * * . . .", Row(drops, -1));
         Assert.Equal(". . . . . . P . . . .", Row(Play("click 1 0"), 0));
 
-        // Gote drops the rook and takes the silver, declining to promote; sente's bishop promotes.
+        // Gote drops the rook and takes the silver, declining to promote; sente's bishop promotes,
+        // and Escape leaves that choice in place.
         Play("click -4 -2", "click 0 0", "click 1 -2", "click -1 0", "click 0 0");
         string declined = Play("click 0 -2", "press DECLINE PROMOTION");
         Assert.Equal(". s . K G r . . . . .", Row(declined, -2));
-        Assert.Contains("[PROMOTE PIECE]", Play("click -1 0", "click 1 2"));
+        Assert.Contains("[PROMOTE PIECE]", Play("click -1 0", "click 1 2", "key escape"));
         Assert.Equal(". . . r b s B+ . . G .", Row(Play("press PROMOTE PIECE"), 2));
     }
 
