@@ -536,11 +536,11 @@ public class ShogiBoard : MonoBehaviour
                     break;
                 iTween.MoveTo(prisoners[player][i].gameObject, iTween.Hash("position", GetWorldCoordinatePrisoners(player, i), "easeType", "easeInOutCubic","time", 0.5f));
                 iTween.RotateTo(prisoners[player][i].gameObject, iTween.Hash("rotation", new Vector3(0, ((player!=0)?180:0), 0), "easeType", "easeInOutCubic","time", 0.5f));
-                Transform kmaT = prisoners[player][i].FindChild("koma");
-                if(kmaT)
+                Transform komaT = prisoners[player][i].FindChild("koma");
+                if(komaT)
                 {
-                    print(kmaT.rotation);
-                    iTween.RotateTo(kmaT.gameObject, iTween.Hash("rotation", new Vector3(0, 0, 0), "islocal", true, "easeType", "easeInOutCubic","time", 0.5f));
+                    print(komaT.rotation);
+                    iTween.RotateTo(komaT.gameObject, iTween.Hash("rotation", new Vector3(0, 0, 0), "islocal", true, "easeType", "easeInOutCubic","time", 0.5f));
                 }
             }
         }
@@ -589,12 +589,12 @@ public class ShogiBoard : MonoBehaviour
             Transform pieceT = board[e.c1.x,e.c1.y];
             if(pieceT != null)
             {
-                Transform kmaT = pieceT.FindChild("koma");
-                if(kmaT)
+                Transform komaT = pieceT.FindChild("koma");
+                if(komaT)
                 {
-                    print(kmaT.rotation);
+                    print(komaT.rotation);
                     // The inner koma model flips over to show its promoted face.
-                    iTween.RotateTo(kmaT.gameObject, iTween.Hash("rotation", new Vector3(5, 0, 180), "islocal", true, "easeType", "easeInOutCubic","time", 0.5f));
+                    iTween.RotateTo(komaT.gameObject, iTween.Hash("rotation", new Vector3(5, 0, 180), "islocal", true, "easeType", "easeInOutCubic","time", 0.5f));
                 }
             }
             audioSource.PlayOneShot(soundBeep);
