@@ -88,7 +88,7 @@ public class ShogiBoard : MonoBehaviour
         orbitMouse = false;
         orbitH = 0.0f;
         // The camera starts halfway through its allowed vertical range.
-        orbitV = mouseMaxV*1.0f/2.0f;
+        orbitV = mouseMaxV/2.0f;
         
         playerOneAI = null;
         playerTwoAI = null;
@@ -367,11 +367,10 @@ public class ShogiBoard : MonoBehaviour
             int pos = 0;
             for(int j=0; j<11; j++)
             {
-                int k = j;
-                int num = game.GetPrisoners(i, k);
+                int num = game.GetPrisoners(i, j);
                 for(int l=0; l<num; l++)
                 {
-                    Transform t = InstantiatePiece((Koma)k);
+                    Transform t = InstantiatePiece((Koma)j);
                     t.position = GetWorldCoordinatePrisoners(i, pos);
                     t.rotation = Quaternion.Euler(0, ((i!=0)?180:0), 0);
                     prisoners[i][pos] = t;
